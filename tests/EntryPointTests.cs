@@ -5,11 +5,11 @@ using Xunit;
 // The stand-in keeps one state per process, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests : IDisposable
+public class EntryPointTests : IDisposable
 {
     readonly string projectFile = Path.Combine(Path.GetTempPath(), $"jm3-{Guid.NewGuid():N}.jmo");
 
-    public JobTests()
+    public EntryPointTests()
     {
         JM3.JM_EXIT();
         File.WriteAllText(projectFile, "project");
